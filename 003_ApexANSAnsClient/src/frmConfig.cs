@@ -153,7 +153,7 @@ namespace Apex.ANS.AnsClient
             if (newConfig)
             {
                 uxInstallCodeTxt.Text = AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.INSTALLCODE);
-                uxCustNameTxt.Text = AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.CUSTOMERNAME);
+                uxCustNameTxt.Text = AppConfigUtils.GetApplicationConfigurationValue("AutoConnectService", AppConfigUtils.ConfigKeys.CUSTOMERNAME);
                 uxConnStrTxt.Text = AppConfigUtils.GetApplicationConfigurationValue("AutoConnectService", AppConfigUtils.ConfigKeys.CONNECTIONSTRING);
 
                 decimal interval;
@@ -185,7 +185,8 @@ namespace Apex.ANS.AnsClient
                 uxOpsInboxTxt.Text = AppConfigUtils.GetApplicationConfigurationValue("AutoConnectService", AppConfigUtils.ConfigKeys.OPS_INBOX);
                 uxOpsOutboxTxt.Text = AppConfigUtils.GetApplicationConfigurationValue("AutoConnectService", AppConfigUtils.ConfigKeys.OPS_OUTBOX);
                 uxTdOutTxt.Text = AppConfigUtils.GetApplicationConfigurationValue("AutoConnectService", AppConfigUtils.ConfigKeys.TD_OUTBOX);
-                uxTdOutTxt.Text = AppConfigUtils.GetApplicationConfigurationValue("AutoConnectService", AppConfigUtils.ConfigKeys.TD_OUTBOX);
+                uxTdBackupTxt.Text = AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.TD_CONFIG_BACKUP);
+                uxTdConfigLocTxt.Text = AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.TD_CONFIG_LOCATION);
 
                 uxRollbackBtn.Visible = true;
                 ucUpdateConfigBtn.Visible = true;

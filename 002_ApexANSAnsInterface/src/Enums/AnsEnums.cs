@@ -187,6 +187,14 @@ namespace Apex.ANS.AnsInterface.Enums
                     return prefix + "-INV";
                 case MessageTypes.Information_Request:
                     return prefix + "-REQ";
+                case MessageTypes.Information_Response:
+                    return prefix + "-RSP";
+                case MessageTypes.Request_For_Authorisation:
+                    return prefix + "-RAU";
+                case MessageTypes.Rebook:
+                    return prefix + "-RBK";
+                case MessageTypes.Vehicle_Telemetry_Data:
+                    return prefix + "-LOC";
                 case MessageTypes.ApexPinPoint:
                     return prefix + "-PINPOINT";
                 case MessageTypes.Apex_ResQTrac_Initiation:
@@ -199,10 +207,7 @@ namespace Apex.ANS.AnsInterface.Enums
                     return prefix + "-SHOWCONFIG";
                 case MessageTypes.Account_Config_Update:
                     return prefix + "-UPDATECONFIG";
-                // Invoke types without a case here, such as Information_Response,
-                // Request_For_Authorisation, Rebook and Vehicle_Telemetry_Data, fall to this
-                // branch and come out as "-ACK". Their text then reads back as
-                // Auto_Acknowledgement, not the original type.
+                // Any type without a case here falls to this branch and comes out as "-ACK".
                 default:
                     return prefix + "-ACK";
             }

@@ -50,7 +50,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public ApexPinPointRequestMessage()
         {
-            MessageType = AnsEnums.MessageTypes.ApexPinpointRequest;
+            MessageType = AnsEnums.MessageTypes.ApexPinPoint;
         }
 
         /// <summary>

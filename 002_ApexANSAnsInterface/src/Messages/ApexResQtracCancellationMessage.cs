@@ -49,7 +49,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public ApexResQtracCancellationMessage()
         {
-            MessageType = AnsEnums.MessageTypes.ApexResQtracCancellation;
+            MessageType = AnsEnums.MessageTypes.Apex_ResQTrac_Cancellation;
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Apex.ANS.AnsInterface.Messages
         /// </summary>
         public ApexResQtracCancellationMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)
         {
-            MessageType = AnsEnums.MessageTypes.ApexResQtracCancellation;
+            MessageType = AnsEnums.MessageTypes.Apex_ResQTrac_Cancellation;
 
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;

@@ -52,7 +52,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public ApexResQtracInitiationMessage()
         {
-            MessageType = AnsEnums.MessageTypes.ApexResQtracInitiation;
+            MessageType = AnsEnums.MessageTypes.Apex_ResQTrac_Initiation;
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Apex.ANS.AnsInterface.Messages
         /// </summary>
         public ApexResQtracInitiationMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)
         {
-            MessageType = AnsEnums.MessageTypes.ApexResQtracInitiation;
+            MessageType = AnsEnums.MessageTypes.Apex_ResQTrac_Initiation;
 
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;

@@ -59,7 +59,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public AuthorisationRequestMessage()
         {
-            MessageType = AnsEnums.MessageTypes.AuthorisationRequest;
+            MessageType = AnsEnums.MessageTypes.Request_For_Authorisation;
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public AutoAckMessage()
         {
-            MessageType = AnsEnums.MessageTypes.AutoAck;
+            MessageType = AnsEnums.MessageTypes.Auto_Acknowledgement;
         }
 
         /// <summary>

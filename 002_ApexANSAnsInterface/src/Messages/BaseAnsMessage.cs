@@ -670,8 +670,7 @@ namespace Apex.ANS.AnsInterface.Messages
                             retVal.Infants = int.Parse(pobDetails[2].Trim());
                             retVal.Infants = retVal.Infants < 0 ? 0 : retVal.Infants;
                             // Takes infants out of the children count. For example "2,3,1" gives 2
-                            // adults, 2 children and 1 infant. The writer sends Children
-                            // unchanged.
+                            // adults, 2 children and 1 infant.
                             retVal.Children = retVal.Children - retVal.Infants;
                         }
                         return retVal;
@@ -1085,7 +1084,8 @@ namespace Apex.ANS.AnsInterface.Messages
         }
 
         /// <summary>
-        /// Infants are added only when present. The reader subtracts infants from children.
+        /// Infants are added only when present, and are counted in the children as well, since the
+        /// reader subtracts infants from children.
         /// </summary>
         protected void AddMessageField(AnsEnums.AnsFields field, AnsStructures.PeopleOnBoard? fieldValue)
         {
@@ -1093,7 +1093,7 @@ namespace Apex.ANS.AnsInterface.Messages
             {
                 AddMessageField(field, new List<string>
                 {
-                    fieldValue.Value.Adults + "," + fieldValue.Value.Children + (fieldValue.Value.Infants == null ? "" : "," + fieldValue.Value.Infants)
+                    fieldValue.Value.Adults + "," + (fieldValue.Value.Children + (fieldValue.Value.Infants ?? 0)) + (fieldValue.Value.Infants == null ? "" : "," + fieldValue.Value.Infants)
                 });
             }
         }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Apex.ANS.AnsInterface.Enums;
 using Apex.ANS.AnsInterface.Parser;
-using AnsStructures;
+using static Apex.ANS.AnsInterface.AnsStructures;
 
 namespace Apex.ANS.AnsInterface.Messages {
     /// <summary>
@@ -293,7 +293,7 @@ namespace Apex.ANS.AnsInterface.Messages {
         public InvoiceMessage() {
             // Only this constructor sets MessageType. Objects created with the sending constructor
             // below do not get it set here.
-            MessageType = AnsEnums.MessageTypes.InvoiceResponseMessage;
+            MessageType = AnsEnums.MessageTypes.Invoice;
         }
 
         /// <summary>

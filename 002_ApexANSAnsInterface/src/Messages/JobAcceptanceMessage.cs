@@ -74,7 +74,7 @@ namespace Apex.ANS.AnsInterface.Messages
         //--------------------------------------------------
         public JobAcceptanceMessage()
         {
-            MessageType = AnsEnums.MessageTypes.JOB_ACCEPTANCE;
+            MessageType = AnsEnums.MessageTypes.Acceptance;
         }
 
         /// <summary>

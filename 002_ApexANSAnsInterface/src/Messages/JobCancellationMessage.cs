@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Apex.ANS.AnsInterface.Enums;
 using Apex.ANS.AnsInterface.Parser;
-using AnsStructures;
+using static Apex.ANS.AnsInterface.AnsStructures;
 
 namespace Apex.ANS.AnsInterface.Messages {
     /// <summary>
@@ -83,7 +83,7 @@ namespace Apex.ANS.AnsInterface.Messages {
         /// </summary>
         public JobCancellationMessage() {
             // Only this constructor sets MessageType. The sending constructor does not set it.
-            MessageType = AnsEnums.MessageTypes.JobCancellationMessage;
+            MessageType = AnsEnums.MessageTypes.Cancellation;
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Apex.ANS.AnsInterface.Enums;
 using Apex.ANS.AnsInterface.Parser;
-using AnsStructures;
+using static Apex.ANS.AnsInterface.AnsStructures;
 
 namespace Apex.ANS.AnsInterface.Messages {
     /// <summary>
@@ -187,7 +187,7 @@ namespace Apex.ANS.AnsInterface.Messages {
         public JobCleardownMessage() {
             // The mileage list starts empty rather than null. PopulateFields replaces it with
             // whatever the getter returns.
-            MessageType = AnsEnums.MessageTypes.JobCleardown;
+            MessageType = AnsEnums.MessageTypes.Cleardown;
             // Starting with an empty list means a default object can be built for sending without
             // checking for null. AddMessageFields still allows for null.
             F_ServiceMileageDetails = new List<ServiceMileageDetails>();

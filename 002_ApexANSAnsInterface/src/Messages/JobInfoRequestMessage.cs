@@ -62,7 +62,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public JobInfoRequestMessage()  //ctor that sets Message Type (if Information Request / Reply message type value == 10)
         {
-            MessageType = AnsEnums.MessageTypes.InformationRequestReply;
+            MessageType = AnsEnums.MessageTypes.Information_Request;
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace Apex.ANS.AnsInterface.Messages
             AddMessageFields();
 
 
-            return GetMessageText(isMessageWithoutHeader: false);
+            return GetMessageText(omitHeader: false);
         }
 
         public override string BuildMessageTextWithoutHeader()
@@ -132,7 +132,7 @@ namespace Apex.ANS.AnsInterface.Messages
             AddMessageFields();
 
 
-            return GetMessageText(isMessageWithoutHeader: true);
+            return GetMessageText(omitHeader: true);
         }
     }
 }

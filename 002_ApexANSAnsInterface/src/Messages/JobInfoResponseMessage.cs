@@ -56,7 +56,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public JobInfoResponseMessage()
         {
-            MessageType = AnsEnums.MessageTypes.JobInfoResponse;
+            MessageType = AnsEnums.MessageTypes.Information_Response;
         }
 
         /// <summary>
@@ -130,9 +130,7 @@ namespace Apex.ANS.AnsInterface.Messages
             AddMessageField(AnsEnums.AnsFields.At_Scene_Time_Elapsed, F_AtSceneTimeElapsed);
             AddMessageField(AnsEnums.AnsFields.Technician_Location, F_Technician_Location);
             AddMessageField(AnsEnums.AnsFields.Supporting_Text_for_Updated_ETA_or_ETC, F_Supporting_Text_for_Updated_ETA_or_ETC);
-            // This date-time is written with its own format pattern, which differs from the ETA
-            // pattern above.
-            AddMessageField(AnsEnums.AnsFields.ETC_Date_Time, F_ETC_Date_Time, "dd/MM/yy,HH,mm");
+            AddMessageField(AnsEnums.AnsFields.ETC_Date_Time, F_ETC_Date_Time, "dd/MM/yy,HH:mm");
             // The image count is written just before the binary data it accompanies.
             AddMessageField(AnsEnums.AnsFields.Image_Count, F_Job_Image_Count);
             AddMessageField(AnsEnums.AnsFields.Binary_Data, F_Job_Image);

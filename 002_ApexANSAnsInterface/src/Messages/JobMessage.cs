@@ -348,6 +348,7 @@ namespace Apex.ANS.AnsInterface.Messages
             AddMessageField(AnsEnums.AnsFields.Main_Phone_Number, F_Main_Phone_Number);
             AddMessageField(AnsEnums.AnsFields.Fault_Code_And_Description, F_FaultCodeAndDescription);
             AddMessageField(AnsEnums.AnsFields.Fuel_Type, F_FuelType);
+            AddMessageField(AnsEnums.AnsFields.Engine_And_Fuel_Type, F_Engine_And_FuelType);
             // Only the date part is written, as a two-digit year, e.g. "05/03/24"; the time of day
             // travels separately in Job_Time.
             AddMessageField(AnsEnums.AnsFields.Job_Date, F_JobDate, "dd/MM/yy");

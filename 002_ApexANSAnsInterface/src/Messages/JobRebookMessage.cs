@@ -60,7 +60,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public JobRebookMessage()  //ctor that sets Message Type (Job Rebook message type value == 13)
         {
-            MessageType = AnsEnums.MessageTypes.JobRebook;
+            MessageType = AnsEnums.MessageTypes.Rebook;
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace Apex.ANS.AnsInterface.Messages
             AddMessageFields();
 
 
-            return GetMessageText(isMessageWithoutHeader: false);
+            return GetMessageText(omitHeader: false);
         }
 
         public override string BuildMessageTextWithoutHeader()
@@ -152,7 +152,7 @@ namespace Apex.ANS.AnsInterface.Messages
             AddMessageFields();
 
 
-            return GetMessageText(isMessageWithoutHeader: true);
+            return GetMessageText(omitHeader: true);
         }
     }
 }

@@ -81,7 +81,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public JobRefusalMessage()
         {
-            MessageType = AnsEnums.MessageTypes.JOB_REFUSAL;
+            MessageType = AnsEnums.MessageTypes.Refusal;
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public JobRelatedTextMessage()
         {
-            MessageType = AnsEnums.MessageTypes.JobRelatedText;
+            MessageType = AnsEnums.MessageTypes.Job_Related_Message;
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace Apex.ANS.AnsInterface.Messages
             AddMessageFields();
 
 
-            return GetMessageText(isMessageWithoutHeader: false);
+            return GetMessageText(omitHeader: false);
         }
 
         public override string BuildMessageTextWithoutHeader()
@@ -127,7 +127,7 @@ namespace Apex.ANS.AnsInterface.Messages
             AddMessageFields();
 
 
-            return GetMessageText(isMessageWithoutHeader: true);
+            return GetMessageText(omitHeader: true);
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Apex.ANS.AnsInterface.Enums;
 using Apex.ANS.AnsInterface.Parser;
-using AnsStructures = Apex.ANS.AnsInterface.Enums.Structures;
+using AnsStructures = Apex.ANS.AnsInterface.AnsStructures;
 
 namespace Apex.ANS.AnsInterface.Messages
 {
@@ -139,7 +139,7 @@ namespace Apex.ANS.AnsInterface.Messages
         /// </summary>
         public JobUpdateMessage()
         {
-            this.MessageType = AnsEnums.MessageTypes.JobUpdate;
+            this.MessageType = AnsEnums.MessageTypes.Update;
         }
 
         /// <summary>
@@ -382,6 +382,7 @@ namespace Apex.ANS.AnsInterface.Messages
             this.AddMessageField(AnsEnums.AnsFields.Main_Phone_Number, this.F_Main_Phone_Number);
             this.AddMessageField(AnsEnums.AnsFields.Fault_Code_And_Description, this.F_FaultCodeAndDescription);
             this.AddMessageField(AnsEnums.AnsFields.Fuel_Type, this.F_FuelType);
+            this.AddMessageField(AnsEnums.AnsFields.Engine_And_Fuel_Type, this.F_Engine_And_FuelType);
 
             // Only the date is written here, for example 05/03/24; the time of day goes out
             // separately in Job_Time.

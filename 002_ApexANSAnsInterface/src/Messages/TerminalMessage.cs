@@ -53,7 +53,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public TerminalMessage()  //ctor that sets Message Type (Terminal message type value == 7)
         {
-            MessageType = AnsEnums.MessageTypes.TerminalMessage;
+            MessageType = AnsEnums.MessageTypes.Terminal_Message;
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace Apex.ANS.AnsInterface.Messages
             AddMessageFields();
 
 
-            return GetMessageText(isMessageWithoutHeader: false);
+            return GetMessageText(omitHeader: false);
         }
 
         public override string BuildMessageTextWithoutHeader()
@@ -112,7 +112,7 @@ namespace Apex.ANS.AnsInterface.Messages
             AddMessageFields();
 
 
-            return GetMessageText(isMessageWithoutHeader: true);
+            return GetMessageText(omitHeader: true);
         }
     }
 }

@@ -47,7 +47,7 @@ namespace Apex.ANS.AnsInterface.Messages
 
         public VehicleTelemetryDataMessage()
         {
-            MessageType = AnsEnums.MessageTypes.VehicleTelemetryData;
+            MessageType = AnsEnums.MessageTypes.Vehicle_Telemetry_Data;
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Apex.ANS.AnsInterface.Messages;
 using Apex.ANS.AnsInterface.Enums;
-using Apex.ANS.AnsInterface.Messages.Internal.AnsStructures;
+using static Apex.ANS.AnsInterface.AnsStructures;
 
 namespace Apex.ANS.AnsInterface.Messages.Internal
 {
@@ -110,7 +110,7 @@ namespace Apex.ANS.AnsInterface.Messages.Internal
         public override string BuildMessageText()
         {
             AddMessageFields();
-            return GetMessageText();
+            return GetMessageText(false);
         }
 
         public override string BuildMessageTextWithoutHeader()

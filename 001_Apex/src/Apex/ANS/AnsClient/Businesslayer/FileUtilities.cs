@@ -16,9 +16,9 @@ namespace Apex.ANS.AnsClient.Businesslayer
             if (File.Exists(FullFilePath))
                 try
                 {
-                    // Only '\\' is treated as a separator. With no slash the index becomes 0 and
-                    // the whole path is kept as the file name.
-                    int lastSlash = FullFilePath.LastIndexOf("\\", StringComparison.Ordinal) + 1;
+                    // Both '\\' and '/' are taken as separators. With no slash the index becomes 0
+                    // and the whole path is kept as the file name.
+                    int lastSlash = FullFilePath.LastIndexOfAny(new[] { '\\', '/' }) + 1;
                     string filename = FullFilePath.Substring(lastSlash);
                     if (DateStamp)
                     {
@@ -26,14 +26,13 @@ namespace Apex.ANS.AnsClient.Businesslayer
                         // spaces removed, so the exact prefix depends on machine locale.
                         filename = DateTime.Now.ToString().Replace("/", "").Replace(":", "").Replace(" ", "_") + "_" + filename;
                     }
-                    if (NewDirectory.EndsWith("\\") == false) NewDirectory = NewDirectory + "\\";
 
                     // A name ending in ".lock" has every ".lock" removed, so the move also
                     // releases the lock-style name.
                     if (filename.EndsWith(".lock"))
                         filename = filename.Replace(".lock", "");
 
-                    string NewFilePath = NewDirectory + filename;
+                    string NewFilePath = Path.Combine(NewDirectory, filename);
 
                     if (OverwriteExisting && File.Exists(NewFilePath))
                     {
@@ -83,14 +82,13 @@ namespace Apex.ANS.AnsClient.Businesslayer
             if (File.Exists(FullFilePath))
                 try
                 {
-                    int lastSlash = FullFilePath.LastIndexOf("\\", StringComparison.Ordinal) + 1;
+                    int lastSlash = FullFilePath.LastIndexOfAny(new[] { '\\', '/' }) + 1;
                     string filename = FullFilePath.Substring(lastSlash);
                     if (DateStamp)
                     {
                         filename = DateTime.Now.ToString().Replace("/", "").Replace(":", "").Replace(" ", "_") + "_" + filename;
                     }
-                    if (NewDirectory.EndsWith("\\") == false) NewDirectory = NewDirectory + "\\";
-                    string NewFilePath = NewDirectory + filename;
+                    string NewFilePath = Path.Combine(NewDirectory, filename);
 
                     // retry with waits as copies occasionally fail
                     var retries = 0;

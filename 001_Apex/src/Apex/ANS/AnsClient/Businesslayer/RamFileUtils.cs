@@ -17,7 +17,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
         }
 
         /// <summary>
-        /// An ack is needed only for send, ack-needed and screened-read types that also carry a job
+        /// An ack is needed only for job, update and cancellation messages that also carry a job
         /// number. A parse failure gives false.
         /// </summary>
         public static bool RequiresAckMessageResponse(string fileContents)
@@ -26,9 +26,9 @@ namespace Apex.ANS.AnsClient.Businesslayer
             if (checkType != null)
                 switch ((AnsEnums.MessageTypes) checkType)
                 {
-                    case AnsEnums.MessageTypes.MessageSend:
-                    case AnsEnums.MessageTypes.MessageAckneeded:
-                    case AnsEnums.MessageTypes.MessageScreenedRead:
+                    case AnsEnums.MessageTypes.Job:
+                    case AnsEnums.MessageTypes.Update:
+                    case AnsEnums.MessageTypes.Cancellation:
                         return !string.IsNullOrEmpty(GetJobNumber(fileContents));
                 }
             return false;

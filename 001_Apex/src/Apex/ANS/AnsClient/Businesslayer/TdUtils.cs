@@ -129,8 +129,13 @@ namespace Apex.ANS.AnsClient.Businesslayer
             return false;
         }
 
+        /// <summary>
+        /// Restores TD's config file from the backup recorded in the settings.
+        /// </summary>
         public static void RollbackConfig()
         {
+            File.Copy(AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.TD_CONFIG_BACKUP),
+                AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.TD_CONFIG_LOCATION), true);
         }
     }
 }
