@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.ServiceProcess;
 using Apex.ANS.AnsClient.Businesslayer;
 
@@ -63,7 +64,7 @@ namespace Apex.ANS.AnsClient
         {
             lock (this)
             {
-                File.AppendAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AutoConnectService.log"),
+                File.AppendAllText(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "AutoConnectService.log"),
                     string.Format("{0:yyyy-MM-dd HH:mm:ss} {1} {2} {3}{4}", DateTime.Now, e.LogLevel, e.SourceDesc, e.LogText, Environment.NewLine));
             }
         }
