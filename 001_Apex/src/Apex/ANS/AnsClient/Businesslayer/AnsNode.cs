@@ -49,20 +49,15 @@ namespace Apex.ANS.AnsClient.Businesslayer
 
         public string NodeId { get; set; }
 
-        public string NodePwd { get; set; }
-
         public string NodeExistingOblanixNo { get; set; }
 
         public bool IncludeNoWireTapHeader { get; set; }
 
-        public string ConnectionUri { get; set; }
-
-        public string LogQueueName { get; set; }
-
-        public string OutgoingQueueName { get; set; }
-
-        public string IncomingQueuePrefix { get; set; }
-
+        private readonly string nodePwd;
+        private readonly string connUri;
+        private readonly string logQueueName;
+        private readonly string outgoingQueueName;
+        private readonly string incomingQueuePrefix;
         private IConnection connection;
         private ISession session;
         private IMessageProducer producer;
@@ -71,13 +66,13 @@ namespace Apex.ANS.AnsClient.Businesslayer
         public AnsNode(string nodeId, string nodePwd, string existingOblanixNo, bool includeNoWireTapHeader, string connUri, string logQueueName, string outgoingQueueName, string incomingQueuePrefix)
         {
             NodeId = nodeId;
-            NodePwd = nodePwd;
+            this.nodePwd = nodePwd;
             NodeExistingOblanixNo = existingOblanixNo;
             IncludeNoWireTapHeader = includeNoWireTapHeader;
-            ConnectionUri = connUri;
-            LogQueueName = logQueueName;
-            OutgoingQueueName = outgoingQueueName;
-            IncomingQueuePrefix = incomingQueuePrefix;
+            this.connUri = connUri;
+            this.logQueueName = logQueueName;
+            this.outgoingQueueName = outgoingQueueName;
+            this.incomingQueuePrefix = incomingQueuePrefix;
         }
 
         /// <summary>
@@ -97,21 +92,21 @@ namespace Apex.ANS.AnsClient.Businesslayer
 
         public static string ToConfiguration(List<AnsNode> nodes)
         {
-            return string.Join(";", nodes.Select(n => n.NodeId + "," + n.NodePwd + "," + n.NodeExistingOblanixNo));
+            return string.Join(";", nodes.Select(n => n.NodeId + "," + n.nodePwd + "," + n.NodeExistingOblanixNo));
         }
 
         public void Connect()
         {
             disconnecting = false;
-            OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.StartingConnection, "Connecting to " + ConnectionUri, null);
+            OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.StartingConnection, "Connecting to " + connUri, null);
             try
             {
                 Open();
-                OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.ConnectionEstablished, "Connected to " + ConnectionUri, null);
+                OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.ConnectionEstablished, "Connected to " + connUri, null);
             }
             catch (Exception ex)
             {
-                OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.ConnectionError, "Unable to connect to " + ConnectionUri + ": " + ex.Message, null);
+                OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.ConnectionError, "Unable to connect to " + connUri + ": " + ex.Message, null);
             }
         }
 
@@ -122,7 +117,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
             {
                 connection.Close();
             }
-            OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.ConnectionClosed, "Disconnected from " + ConnectionUri, null);
+            OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.ConnectionClosed, "Disconnected from " + connUri, null);
         }
 
         /// <summary>
@@ -140,7 +135,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
                 {
                     message.Properties["nowiretap"] = "true";
                 }
-                Send(OutgoingQueueName, message);
+                Send(outgoingQueueName, message);
                 OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.MessageSent, "Message sent from " + source + " to " + destination, message);
                 return message;
             }
@@ -161,7 +156,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
                 var message = session.CreateTextMessage("ANS test message " + DateTime.Now.ToString("dd/MM/yy HH:mm:ss"));
                 message.Properties["source"] = NodeId;
                 message.Properties["messagetype"] = "TEST";
-                Send(IncomingQueuePrefix + NodeId, message);
+                Send(incomingQueuePrefix + NodeId, message);
                 OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.TestMessageSent, "Test message sent", message);
             }
             catch (Exception ex)
@@ -172,20 +167,20 @@ namespace Apex.ANS.AnsClient.Businesslayer
 
         private void Open()
         {
-            connection = new NMSConnectionFactory(ConnectionUri).CreateConnection(NodeId, NodePwd);
+            connection = new NMSConnectionFactory(connUri).CreateConnection(NodeId, nodePwd);
             connection.ExceptionListener += connection_ExceptionListener;
             connection.Start();
             session = connection.CreateSession();
             producer = session.CreateProducer();
-            session.CreateConsumer(session.GetQueue(IncomingQueuePrefix + NodeId)).Listener += consumer_Listener;
+            session.CreateConsumer(session.GetQueue(incomingQueuePrefix + NodeId)).Listener += consumer_Listener;
         }
 
         private void Send(string queueName, ITextMessage message)
         {
             producer.Send(session.GetQueue(queueName), message);
-            if (!string.IsNullOrEmpty(LogQueueName))
+            if (!string.IsNullOrEmpty(logQueueName))
             {
-                producer.Send(session.GetQueue(LogQueueName), message);
+                producer.Send(session.GetQueue(logQueueName), message);
             }
         }
 
@@ -195,14 +190,14 @@ namespace Apex.ANS.AnsClient.Businesslayer
         /// </summary>
         private void connection_ExceptionListener(Exception exception)
         {
-            OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.ConnectionInterrupted, "Connection to " + ConnectionUri + " interrupted: " + exception.Message, null);
+            OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.ConnectionInterrupted, "Connection to " + connUri + " interrupted: " + exception.Message, null);
             while (!disconnecting)
             {
                 Thread.Sleep(ReconnectSeconds * 1000);
                 try
                 {
                     Open();
-                    OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.ConnectionResumed, "Connection to " + ConnectionUri + " resumed", null);
+                    OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.ConnectionResumed, "Connection to " + connUri + " resumed", null);
                     return;
                 }
                 catch (Exception)
@@ -226,7 +221,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
                         var response = session.CreateTextMessage(message.Text);
                         response.Properties["source"] = NodeId;
                         response.Properties["messagetype"] = "PINGRESPONSE";
-                        Send(IncomingQueuePrefix + message.Properties["source"], response);
+                        Send(incomingQueuePrefix + message.Properties["source"], response);
                         break;
                     case "PINGRESPONSE":
                         OnAnsNodeEvent(AnsNodeEventArgs.EventTypes.PingResponseReceived, "Ping response received from " + message.Properties["source"], message);
