@@ -1,9 +1,16 @@
 using System;
+using System.Globalization;
 
 namespace Apex.ANS.AnsInterface
 {
     public class AnsStructures
     {
+        /// <summary>
+        /// Dates are written day first (dd/MM/yyyy), so they are read in that order whatever the
+        /// machine's own culture.
+        /// </summary>
+        internal static readonly CultureInfo DateCulture = new CultureInfo("en-GB");
+
         #region Data Structures
         
         public struct LatLonCoordinates
@@ -37,7 +44,7 @@ namespace Apex.ANS.AnsInterface
                     {
                         try
                         {
-                            latLon.LocationDateTime = DateTime.Parse(dateTime);
+                            latLon.LocationDateTime = DateTime.Parse(dateTime, DateCulture);
                         }
                         catch (Exception)
                         {
@@ -150,9 +157,7 @@ namespace Apex.ANS.AnsInterface
                     values[1] = DriverName.Replace(",", "");
                     values[2] = (TrackingLat != null) ? TrackingLat.Value.ToString(): "";
                     values[3] = (TrackingLng != null) ? TrackingLng.Value.ToString(): "";
-                    // The day-first format here matches DateTime.Parse only under a culture that
-                    // reads dates as day/month; under a month-first culture, "03/04/2024 10:15"
-                    // reads back as 4 March.
+                    // Written day first, the order FromString reads with DateCulture.
                     values[4] = (TrackingDateTime != null) ? TrackingDateTime.Value.ToString("dd/MM/yyyy HH:mm"): "";
                     values[5] = JobNumber.Replace(",", "");
                     values[6] = (JobLocationLat != null) ? JobLocationLat.Value.ToString(): "";
@@ -190,7 +195,7 @@ namespace Apex.ANS.AnsInterface
                                        DriverName = tokens[1],
                                        TrackingLat = Double.Parse(tokens[2]),
                                        TrackingLng = Double.Parse(tokens[3]),
-                                       TrackingDateTime = DateTime.Parse(tokens[4]),
+                                       TrackingDateTime = DateTime.Parse(tokens[4], DateCulture),
                                        JobNumber = tokens[5]
                                    };
                     }
@@ -204,11 +209,11 @@ namespace Apex.ANS.AnsInterface
                             DriverName = tokens[1],
                             TrackingLat = Double.Parse(tokens[2]),
                             TrackingLng = Double.Parse(tokens[3]),
-                            TrackingDateTime = DateTime.Parse(tokens[4]),
+                            TrackingDateTime = DateTime.Parse(tokens[4], DateCulture),
                             JobNumber = tokens[5],
                             JobLocationLat = String.IsNullOrEmpty(tokens[6]) ? (double?) null : Double.Parse(tokens[6]),
                             JobLocationLng = String.IsNullOrEmpty(tokens[7]) ? (double?) null : Double.Parse(tokens[7]),
-                            JobEta =   String.IsNullOrEmpty(tokens[8]) ? (DateTime?) null : DateTime.Parse(tokens[8])
+                            JobEta =   String.IsNullOrEmpty(tokens[8]) ? (DateTime?) null : DateTime.Parse(tokens[8], DateCulture)
 
                         };
                     }
@@ -307,7 +312,7 @@ namespace Apex.ANS.AnsInterface
                                           DriverName = tokens[2],
                                           TrackingLat = Double.Parse(tokens[3]),
                                           TrackingLng = Double.Parse(tokens[4]),
-                                          TrackingDateTime = DateTime.Parse(tokens[5]),
+                                          TrackingDateTime = DateTime.Parse(tokens[5], DateCulture),
                                           TrackingBearing = String.IsNullOrEmpty(tokens[6]) ? (Int32?)null : Int32.Parse(tokens[6]),
                                           TrackingSpeed = String.IsNullOrEmpty(tokens[7]) ? (Int32?)null : Int32.Parse(tokens[7])
                                       };
@@ -321,16 +326,16 @@ namespace Apex.ANS.AnsInterface
                             ret.JobSourceNodeId = tokens[9];
                             ret.JobLocationLat = String.IsNullOrEmpty(tokens[10]) ? (double?) null : Double.Parse(tokens[10]);
                             ret.JobLocationLng = String.IsNullOrEmpty(tokens[11]) ? (double?) null : Double.Parse(tokens[11]);
-                            ret.JobEta = String.IsNullOrEmpty(tokens[12]) ? (DateTime?) null : DateTime.Parse(tokens[12]);
+                            ret.JobEta = String.IsNullOrEmpty(tokens[12]) ? (DateTime?) null : DateTime.Parse(tokens[12], DateCulture);
                             ret.JobOnRouteDateTime = String.IsNullOrEmpty(tokens[13])
                                                          ? (DateTime?) null
-                                                         : DateTime.Parse(tokens[13]);
+                                                         : DateTime.Parse(tokens[13], DateCulture);
                             ret.JobAtSceneDateTime = String.IsNullOrEmpty(tokens[14])
                                                          ? (DateTime?) null
-                                                         : DateTime.Parse(tokens[14]);
+                                                         : DateTime.Parse(tokens[14], DateCulture);
                             ret.JobClearDateTime = String.IsNullOrEmpty(tokens[15])
                                                        ? (DateTime?) null
-                                                       : DateTime.Parse(tokens[15]);
+                                                       : DateTime.Parse(tokens[15], DateCulture);
                         }
                         ret.TrackingReBroadcastAnsNodeId = tokens[16];
                         ret.VehicleType = tokens[17];
@@ -343,12 +348,12 @@ namespace Apex.ANS.AnsInterface
                         if (!String.IsNullOrEmpty(ret.JobNumber) && tokens.Length > 19)
                             ret.JobAcceptedDateTime = String.IsNullOrEmpty(tokens[19])
                                                           ? (DateTime?) null
-                                                          : DateTime.Parse(tokens[19]);
+                                                          : DateTime.Parse(tokens[19], DateCulture);
 
                         if (!String.IsNullOrEmpty(ret.JobNumber) && tokens.Length > 20)
                             ret.JobCompleteDateTime = String.IsNullOrEmpty(tokens[20])
                                                           ? (DateTime?)null
-                                                          : DateTime.Parse(tokens[20]);
+                                                          : DateTime.Parse(tokens[20], DateCulture);
 
                         return ret;
 

@@ -71,6 +71,28 @@ namespace Apex.ANS.Tests
             var withoutHeader = parsed.BuildMessageTextWithoutHeader();
             Assert.DoesNotContain("SOURCE=", withoutHeader);
             Assert.Equal(built, AnsMessageParser.ParseMessage(AnsMessageParser.AddMessageHeaderIfNotExists(withoutHeader, "3010001", "2020002"), false).BuildMessageText());
+
+            var toSend = (BaseAnsMessage) Activator.CreateInstance(parsed.GetType(), "3010001", "2020002", "MTS", "1.0");
+            Assert.Equal(type, toSend.MessageType);
+            Assert.StartsWith("SOURCE=3010001", toSend.BuildMessageText());
+        }
+
+        [Fact]
+        public void DayFirstDatesReadTheSameUnderAMonthFirstCulture()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                var ack = (AutoAckMessage) AnsMessageParser.ParseMessage(Message("MTS-ACK", "1004,J1", "1005,13/12/26", "1007,14:30"), true);
+                var loc = (VehicleTelemetryDataMessage) AnsMessageParser.ParseMessage(Message("MTS-LOC", "2000,AB12CDE,Jo Bloggs,51.5,-0.12,03/04/2026 14:30,J1"), true);
+
+                Assert.Equal(new DateTime(2026, 12, 13), ack.F_JobDate);
+                Assert.Equal(new DateTime(2026, 4, 3, 14, 30, 0), loc.F_Vehicle_Telemetry_Data[0].TrackingDateTime);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+            }
         }
 
         [Fact]

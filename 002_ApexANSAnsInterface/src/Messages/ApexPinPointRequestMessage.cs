@@ -59,6 +59,7 @@ namespace Apex.ANS.AnsInterface.Messages
         /// </summary>
         public ApexPinPointRequestMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)
         {
+            MessageType = AnsEnums.MessageTypes.ApexPinPoint;
             MessageFields = new System.Collections.Generic.List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

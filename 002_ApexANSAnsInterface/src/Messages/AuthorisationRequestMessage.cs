@@ -68,6 +68,7 @@ namespace Apex.ANS.AnsInterface.Messages
         /// </summary>
         public AuthorisationRequestMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)
         {
+            MessageType = AnsEnums.MessageTypes.Request_For_Authorisation;
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

@@ -51,11 +51,10 @@ namespace Apex.ANS.AnsInterface.Messages
             MessageType = AnsEnums.MessageTypes.Auto_Acknowledgement;
         }
 
-        /// <summary>
-        /// This constructor does not set MessageType, unlike the parameterless one.
-        /// </summary>
         public AutoAckMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)
         {
+            MessageType = AnsEnums.MessageTypes.Auto_Acknowledgement;
+            MessageFields = new System.Collections.Generic.List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;
             MessageTypeIdentifier = messageTypeIdentifier;

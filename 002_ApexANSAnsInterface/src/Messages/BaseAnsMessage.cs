@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using Apex.ANS.AnsInterface.Enums;
@@ -268,8 +269,8 @@ namespace Apex.ANS.AnsInterface.Messages
         {
             DateTime retVal;
             var fieldVal = GetSingleStringValueField(requiredField);
-            // Parsed with the current culture's date order. The writer uses dd/MM/yyyy.
-            if (DateTime.TryParse(fieldVal, out retVal))
+            // Parsed day first, the order the writer uses (dd/MM/yyyy).
+            if (DateTime.TryParse(fieldVal, AnsStructures.DateCulture, DateTimeStyles.None, out retVal))
             {
                 return retVal;
             }
@@ -584,7 +585,7 @@ namespace Apex.ANS.AnsInterface.Messages
                         {
                             try
                             {
-                                retVal.LocationDateTime = DateTime.Parse(ll[2]);
+                                retVal.LocationDateTime = DateTime.Parse(ll[2], AnsStructures.DateCulture);
                             }
                             catch (Exception ex)
                             {
@@ -1306,12 +1307,13 @@ namespace Apex.ANS.AnsInterface.Messages
         }
 
         /// <summary>
-        /// Sorts MessageFields in place by id, so later readers see the sorted order. The header
-        /// lines are written only when omitHeader is false.
+        /// Sorts MessageFields by id, keeping the order of entries that share an id, so later
+        /// readers see the sorted order. The header lines are written only when omitHeader is
+        /// false.
         /// </summary>
         protected string GetMessageText(bool omitHeader)
         {
-            MessageFields.Sort((field, messageField) => field.FieldIdentifier.CompareTo(messageField.FieldIdentifier));
+            MessageFields = MessageFields.OrderBy(field => field.FieldIdentifier).ToList();
             var sb = new StringBuilder();
             if(!omitHeader)
             {

@@ -247,7 +247,7 @@ namespace Apex.ANS.AnsInterface.Messages {
                 throw new Exception("Message Text is empty, cannot populate fields");
             }
 
-            // The default constructor sets MessageType to InvoiceResponseMessage. The steps below
+            // The default constructor sets MessageType to Invoice. The steps below
             // must run in this order: parsing fills MessageFields, PopulateFields needs those
             // fields, and Validate reads them too.
             var incomingMessage = new InvoiceMessage();
@@ -291,8 +291,6 @@ namespace Apex.ANS.AnsInterface.Messages {
         /// Constructor for a default object
         /// </summary>
         public InvoiceMessage() {
-            // Only this constructor sets MessageType. Objects created with the sending constructor
-            // below do not get it set here.
             MessageType = AnsEnums.MessageTypes.Invoice;
         }
 
@@ -304,6 +302,7 @@ namespace Apex.ANS.AnsInterface.Messages {
         /// <param name="messageTypeIdentifier">The type of message to create</param>
         /// <param name="softwareVersion">The software version of the Ans</param>
         public InvoiceMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion) {
+            MessageType = AnsEnums.MessageTypes.Invoice;
             // AddMessageFields calls Clear on this list, so a message built for sending needs the
             // list created here before BuildMessageText is called.
             MessageFields = new List<MessageField>();

@@ -83,7 +83,7 @@ namespace Apex.ANS.AnsInterface.Messages
         public JobAcceptanceMessage(string sourceNodeId, string destNodeId,
             string messageTypeIdentifier, string softwareVersion)
         {
-            // This constructor does not set MessageType, unlike the parameterless one.
+            MessageType = AnsEnums.MessageTypes.Acceptance;
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

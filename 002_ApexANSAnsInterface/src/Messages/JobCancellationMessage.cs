@@ -82,7 +82,6 @@ namespace Apex.ANS.AnsInterface.Messages {
         /// Constructor for a default object
         /// </summary>
         public JobCancellationMessage() {
-            // Only this constructor sets MessageType. The sending constructor does not set it.
             MessageType = AnsEnums.MessageTypes.Cancellation;
         }
 
@@ -94,6 +93,7 @@ namespace Apex.ANS.AnsInterface.Messages {
         /// <param name="messageTypeIdentifier">The type of message to create</param>
         /// <param name="softwareVersion">The software version of the Ans</param>
         public JobCancellationMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion) {
+            MessageType = AnsEnums.MessageTypes.Cancellation;
             // AddMessageFields clears this list, so it must exist before a build.
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;

@@ -201,7 +201,8 @@ namespace Apex.ANS.AnsInterface.Messages {
         /// <param name="messageTypeIdentifier">The type of message to create</param>
         /// <param name="softwareVersion">The software version of the Ans</param>
         public JobCleardownMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion) {
-            // The sending constructor does not set MessageType or create the mileage list.
+            MessageType = AnsEnums.MessageTypes.Cleardown;
+            // The sending constructor does not create the mileage list.
             // AddMessageFields skips a null list, and this constructor supplies the field list
             // that Clear needs.
             MessageFields = new List<MessageField>();

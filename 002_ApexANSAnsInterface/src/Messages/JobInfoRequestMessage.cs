@@ -65,11 +65,9 @@ namespace Apex.ANS.AnsInterface.Messages
             MessageType = AnsEnums.MessageTypes.Information_Request;
         }
 
-        /// <summary>
-        /// This overload does not set MessageType, so the caller must set it before building text.
-        /// </summary>
         public JobInfoRequestMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)  //ctor that sets values from config file, keeping xml file as simple as possible
         {
+            MessageType = AnsEnums.MessageTypes.Information_Request;
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

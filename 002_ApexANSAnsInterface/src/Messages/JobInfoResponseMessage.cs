@@ -65,6 +65,7 @@ namespace Apex.ANS.AnsInterface.Messages
         /// </summary>
         public JobInfoResponseMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)
         {
+            MessageType = AnsEnums.MessageTypes.Information_Response;
             MessageFields = new System.Collections.Generic.List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

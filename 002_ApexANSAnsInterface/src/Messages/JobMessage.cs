@@ -159,6 +159,7 @@ namespace Apex.ANS.AnsInterface.Messages
         /// </summary>
         public JobMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)
         {
+            MessageType = AnsEnums.MessageTypes.Job;
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

@@ -63,11 +63,9 @@ namespace Apex.ANS.AnsInterface.Messages
             MessageType = AnsEnums.MessageTypes.Rebook;
         }
 
-        /// <summary>
-        /// MessageType is not set here, unlike the parameterless constructor.
-        /// </summary>
         public JobRebookMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)  //ctor that sets values from config file, keeping xml file as simple as possible
         {
+            MessageType = AnsEnums.MessageTypes.Rebook;
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

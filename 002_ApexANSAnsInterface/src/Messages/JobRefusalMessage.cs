@@ -90,8 +90,7 @@ namespace Apex.ANS.AnsInterface.Messages
         public JobRefusalMessage(string sourceNodeId, string destNodeId,
             string messageTypeIdentifier, string softwareVersion)
         {
-            // Unlike the parameterless constructor this one does not set MessageType, so a message
-            // built this way leaves it at whatever the base class gives.
+            MessageType = AnsEnums.MessageTypes.Refusal;
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

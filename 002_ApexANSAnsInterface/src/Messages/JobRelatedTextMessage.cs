@@ -58,11 +58,9 @@ namespace Apex.ANS.AnsInterface.Messages
             MessageType = AnsEnums.MessageTypes.Job_Related_Message;
         }
 
-        /// <summary>
-        /// MessageType is not set by this overload.
-        /// </summary>
         public JobRelatedTextMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)
         {
+            MessageType = AnsEnums.MessageTypes.Job_Related_Message;
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

@@ -198,6 +198,7 @@ namespace Apex.ANS.AnsInterface.Messages
         /// </summary>
         public JobUpdateMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)
         {
+            this.MessageType = AnsEnums.MessageTypes.Update;
             this.MessageFields = new List<MessageField>();
             this.SourceNodeId = sourceNodeId;
             this.DestinationNodeId = destNodeId;

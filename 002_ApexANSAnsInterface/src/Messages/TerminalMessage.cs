@@ -56,11 +56,9 @@ namespace Apex.ANS.AnsInterface.Messages
             MessageType = AnsEnums.MessageTypes.Terminal_Message;
         }
 
-        /// <summary>
-        /// Leaves MessageType unset, so callers must assign it.
-        /// </summary>
         public TerminalMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)  //ctor that sets values from config file, keeping xml file as simple as possible
         {
+            MessageType = AnsEnums.MessageTypes.Terminal_Message;
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

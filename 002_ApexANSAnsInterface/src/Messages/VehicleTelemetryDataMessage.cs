@@ -55,6 +55,7 @@ namespace Apex.ANS.AnsInterface.Messages
         /// </summary>
         public VehicleTelemetryDataMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier, string softwareVersion)
         {
+            MessageType = AnsEnums.MessageTypes.Vehicle_Telemetry_Data;
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

@@ -55,9 +55,6 @@ namespace Apex.ANS.AnsInterface.Messages.Internal
         #endregion
 
         #region Public Constructors
-        /// <summary>
-        /// Only this constructor sets MessageType. The other leaves it unset.
-        /// </summary>
         public AccountConfigRequestMessge() : base()
         {
             this.MessageType = AnsEnums.MessageTypes.Account_Config_Request;
@@ -66,6 +63,7 @@ namespace Apex.ANS.AnsInterface.Messages.Internal
         public AccountConfigRequestMessge(string sourceNodeId, string destNodeId, string messageTypeIdentifier,
                                    string softwareVersion)
         {
+            this.MessageType = AnsEnums.MessageTypes.Account_Config_Request;
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;

@@ -66,12 +66,10 @@ namespace Apex.ANS.AnsInterface.Messages.Internal
             this.F_AcountConfigSettings = new List<AccountConfigDetails>();
         }
 
-        /// <summary>
-        /// This constructor leaves MessageType unset. The parameterless constructor sets it.
-        /// </summary>
         public AccountConfigResponseMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier,
                                    string softwareVersion)
         {
+            this.MessageType = AnsEnums.MessageTypes.Account_Config_Response;
             //ensure first
             this.F_AcountConfigSettings = new List<AccountConfigDetails>();
             MessageFields = new List<MessageField>();

@@ -60,8 +60,7 @@ namespace Apex.ANS.AnsInterface.Messages.Internal
 
         #region Public Constructors
         /// <summary>
-        /// The type is set here only. The four-argument constructor leaves MessageType and the
-        /// settings list unset.
+        /// The four-argument constructor leaves the settings list unset.
         /// </summary>
         public AccountConfigUpdateMessage()
         {
@@ -71,6 +70,7 @@ namespace Apex.ANS.AnsInterface.Messages.Internal
         public AccountConfigUpdateMessage(string sourceNodeId, string destNodeId, string messageTypeIdentifier,
                                    string softwareVersion)
         {
+            this.MessageType = AnsEnums.MessageTypes.Account_Config_Update;
             MessageFields = new List<MessageField>();
             SourceNodeId = sourceNodeId;
             DestinationNodeId = destNodeId;
