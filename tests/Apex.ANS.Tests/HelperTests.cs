@@ -89,6 +89,7 @@ namespace Apex.ANS.Tests
             Assert.True(EmailUtilities.IsValidEmailAddress("ops@example.com;duty@example.co.uk"));
             Assert.False(EmailUtilities.IsValidEmailAddress("ops@example.com;duty@"));
             Assert.False(EmailUtilities.IsValidEmailAddress("ops.example.com"));
+            Assert.True(EmailUtilities.IsValidEmailAddress("ops@example.museum"));
             Assert.Equal("ops@example.com,duty@example.com",
                 EmailUtilities.GetCSVFromMultilineTextBox("ops@example.com\r\nnot an address\r\n\r\nduty@example.com\n", ","));
             Assert.Equal("ops@example.com", EmailUtilities.GetCSVFromMultilineTextBox("ops@example.com", ""));
@@ -133,6 +134,8 @@ namespace Apex.ANS.Tests
             Assert.Equal("", TdUtils.GetConfigValue(lines, "DataDir"));
             Assert.True(TdUtils.CommentConfigLine(ref lines, "Monitor_Process"));
             Assert.Equal("\t#Monitor_Process\t", lines[4]);
+            Assert.True(TdUtils.WriteConfigValue(ref lines, "Monitor_Process", "No", false));
+            Assert.Equal("\t#Monitor_Process\t\tNo", lines[4]);
             Assert.True(TdUtils.WriteConfigValue(ref lines, "Outbox", "C:\\Ops\\TdOutbox", true));
             Assert.Equal("\tOutbox\t\tC:\\Ops\\TdOutbox", lines[3]);
             Assert.True(TdUtils.WriteConfigValue(ref lines, "Inbox", "C:\\Ops\\Inbox", true));

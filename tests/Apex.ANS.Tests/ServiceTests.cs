@@ -145,6 +145,10 @@ namespace Apex.ANS.Tests
             Assert.Contains("\"1220,Hello TD\"", File.ReadAllText(Files("opsin")[0]));
             WaitFor(() => { lock (log) return log.Count(l => l.Contains("Test message received")) == 2; });
             Assert.Equal(2, Files("opsin").Length);
+
+            Directory.Delete(Folder("opsin"), true);
+            service.PostTerminalMessage("Lost");
+            lock (log) Assert.Contains(log, l => l.StartsWith("System Failed to write inbox file: "));
         }
 
         [Fact]

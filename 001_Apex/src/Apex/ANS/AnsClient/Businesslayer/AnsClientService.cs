@@ -10,7 +10,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
 {
     public class AnsClientService
     {
-        private bool currentlyProcessingOutbox;
+        private int currentlyProcessingOutbox;
 
         public delegate void CustomEventHandler ( Object sender, Businesslayer.LogEventArgs e );
 
@@ -143,18 +143,16 @@ namespace Apex.ANS.AnsClient.Businesslayer
         /// </summary>
         protected void OutboxTimer_Elapsed ( object sender, System.Timers.ElapsedEventArgs e )
         {
-            // System.Timers.Timer raises Elapsed on pool threads, so ticks can overlap. This flag
-            // makes a tick that arrives during a pass skip instead of scanning the outbox at the
-            // same time.
-            if ( !currentlyProcessingOutbox )
+            // System.Timers.Timer raises Elapsed on pool threads, so ticks can overlap. This flag,
+            // checked and set in one step, makes a tick that arrives during a pass skip instead of
+            // scanning the outbox at the same time.
+            if ( Interlocked.Exchange ( ref currentlyProcessingOutbox, 1 ) == 0 )
             {
-                currentlyProcessingOutbox = true;
-
                 ProcessOutgoingMessages ();
 
                 // The flag is reset only when ProcessOutgoingMessages returns. That method catches
                 // its own exceptions, so the reset is always reached.
-                currentlyProcessingOutbox = false;
+                currentlyProcessingOutbox = 0;
             }
         }
 
@@ -663,8 +661,10 @@ namespace Apex.ANS.AnsClient.Businesslayer
 
                 return true;
             }
-            catch ( Exception )
+            catch ( Exception ex )
             {
+                OnLogEvent ( new LogEventArgs ( LogEventArgs.LogLevels.Warn, "System", "Failed to write inbox file: " + ex.Message ) );
+
                 // Any write failure returns false. For received messages, this means no ACK is
                 // sent.
                 return false;
@@ -818,8 +818,12 @@ namespace Apex.ANS.AnsClient.Businesslayer
                 OnLogEvent ( new LogEventArgs ( LogEventArgs.LogLevels.Info, "System", "Service Started" ) );
             }
 
-            // Polling starts here even if a connect attempt threw inside the try block.
-            OutboxTimer.Start (); //Service Started
+            // Polling starts here even if a connect attempt threw inside the try block, unless a
+            // stop was requested during startup.
+            if ( Running == true )
+            {
+                OutboxTimer.Start (); //Service Started
+            }
         }
 
         //-------------------------------------------------------------------------------

@@ -140,42 +140,41 @@ namespace Apex.ANS.AnsClient.Businesslayer
         /// </summary>
         public static bool SendEmail(EmailDetails ed)
         {
-            var smtp = new SmtpClient(ed.SMTPAddress);
-            var mm = new MailMessage();
-
-            // MailAddressCollection.Add throws on a malformed address before the try block, so a
-            // bad recipient throws instead of returning false.
-            foreach (var t in ed.Recipients)
-                mm.To.Add(t);
-
-            foreach (var attachment in ed.Attachments)
+            using (var smtp = new SmtpClient(ed.SMTPAddress))
+            using (var mm = new MailMessage())
             {
-                // The attachment file is opened here, so a missing path throws before the try
-                // block.
-                var attach = new Attachment(attachment); //Create the attachment from a path String   
-                mm.Attachments.Add(attach); //Add the attachment to the mail message
-            }
+                try
+                {
+                    // MailAddressCollection.Add throws on a malformed address, and a missing
+                    // attachment file throws when it is opened; both return false below.
+                    foreach (var t in ed.Recipients)
+                        mm.To.Add(t);
 
-            mm.Body = ed.Body;
-            var fromAddr = new MailAddress(ed.FromAddress);
-            mm.From = fromAddr;
-            mm.IsBodyHtml = ed.MailType == EmailDetails.MailTypes.HTML;
-            mm.Priority = ed.Priority;
-            mm.Sender = new MailAddress(ed.FromAddress);
-            mm.Subject = ed.Subject;
+                    foreach (var attachment in ed.Attachments)
+                    {
+                        var attach = new Attachment(attachment); //Create the attachment from a path String   
+                        mm.Attachments.Add(attach); //Add the attachment to the mail message
+                    }
 
-            try
-            {
-                smtp.Send(mm);
-                // Disposing the attachments releases their open file handles on both success and
-                // failure.
-                mm.Attachments.Dispose();
-                return true;
-            }
-            catch (Exception)
-            {
-                mm.Attachments.Dispose();
-                return false;
+                    mm.Body = ed.Body;
+                    var fromAddr = new MailAddress(ed.FromAddress);
+                    mm.From = fromAddr;
+                    mm.IsBodyHtml = ed.MailType == EmailDetails.MailTypes.HTML;
+                    mm.Priority = ed.Priority;
+                    mm.Sender = new MailAddress(ed.FromAddress);
+                    mm.Subject = ed.Subject;
+
+                    smtp.Send(mm);
+                    // Disposing the attachments releases their open file handles on both success
+                    // and failure.
+                    mm.Attachments.Dispose();
+                    return true;
+                }
+                catch (Exception)
+                {
+                    mm.Attachments.Dispose();
+                    return false;
+                }
             }
         }
 
@@ -187,37 +186,38 @@ namespace Apex.ANS.AnsClient.Businesslayer
         {
             error = "";
 
-            var smtp = new SmtpClient(ed.SMTPAddress) {Timeout = 600000};
-            var mm = new MailMessage();
-
-            foreach (var t in ed.Recipients)
-                mm.To.Add(t);
-
-            foreach (var attachment in ed.Attachments)
+            using (var smtp = new SmtpClient(ed.SMTPAddress) {Timeout = 600000})
+            using (var mm = new MailMessage())
             {
-                var attach = new Attachment(attachment); //Create the attachment from a path String   
-                mm.Attachments.Add(attach); //Add the attachment to the mail message
-            }
+                try
+                {
+                    foreach (var t in ed.Recipients)
+                        mm.To.Add(t);
 
-            mm.Body = ed.Body;
-            var fromAddr = new MailAddress(ed.FromAddress);
-            mm.From = fromAddr;
-            mm.IsBodyHtml = ed.MailType == EmailDetails.MailTypes.HTML;
-            mm.Priority = ed.Priority;
-            mm.Sender = new MailAddress(ed.FromAddress);
-            mm.Subject = ed.Subject;
+                    foreach (var attachment in ed.Attachments)
+                    {
+                        var attach = new Attachment(attachment); //Create the attachment from a path String   
+                        mm.Attachments.Add(attach); //Add the attachment to the mail message
+                    }
 
-            try
-            {
-                smtp.Send(mm);
-                mm.Attachments.Dispose();
-                return true;
-            }
-            catch (Exception ex)
-            {
-                error = ex.Message;
-                mm.Attachments.Dispose();
-                return false;
+                    mm.Body = ed.Body;
+                    var fromAddr = new MailAddress(ed.FromAddress);
+                    mm.From = fromAddr;
+                    mm.IsBodyHtml = ed.MailType == EmailDetails.MailTypes.HTML;
+                    mm.Priority = ed.Priority;
+                    mm.Sender = new MailAddress(ed.FromAddress);
+                    mm.Subject = ed.Subject;
+
+                    smtp.Send(mm);
+                    mm.Attachments.Dispose();
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    error = ex.Message;
+                    mm.Attachments.Dispose();
+                    return false;
+                }
             }
         }
 
@@ -252,11 +252,11 @@ namespace Apex.ANS.AnsClient.Businesslayer
         {
             var emailRegex =
                 new Regex("^([a-zA-Z0-9_\\-\\.]+)@((\\[[0-9]{1,3}" + "\\.[0-9]{1,3}\\.[0-9]{1,3}\\.)|(([a-zA-Z0-9\\-]+\\.)+))" +
-                          "([a-zA-Z]{2,4}|[0-9]{1,3})(\\]?)$");
+                          "([a-zA-Z]{2,}|[0-9]{1,3})(\\]?)$");
             if (emailAddr.Contains(";"))
             {
                 //contains seperators. split it up and validate them
-                var splitAddrs = emailAddr.Split(';');
+                var splitAddrs = emailAddr.TrimEnd(';').Split(';');
                 foreach (var addr in splitAddrs)
                 {
                     if (!emailRegex.IsMatch(addr))

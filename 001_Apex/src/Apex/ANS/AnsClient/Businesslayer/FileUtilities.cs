@@ -61,6 +61,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
                     try
                     {
                         File.Move(FullFilePath, NewFilePath);
+                        return NewFilePath;
                     }
                     catch (Exception e2)
                     {

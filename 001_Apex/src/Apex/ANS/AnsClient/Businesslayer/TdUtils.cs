@@ -118,7 +118,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
                 if (searchCase.StartsWith(toSearchFor.ToUpper()) || searchCase.StartsWith("#" + toSearchFor.ToUpper()))
                 {
                     var newLine = line;
-                    newLine = "\t" + toSearchFor + "\t\t" + valueToWrite;
+                    newLine = "\t" + (searchCase.StartsWith("#") ? "#" : "") + toSearchFor + "\t\t" + valueToWrite;
                     if (removeCommentIfPresent)
                         newLine = newLine.Replace("#", "");
                     fileLines[currentLine] = newLine;
