@@ -56,10 +56,10 @@ namespace Apex.ANS.AnsClient
 
         private void uxInstallCodeTxt_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == '\r')
+            if (e.KeyChar == '\r' && uxValidateInstallCodeBtn.Enabled)
             {
-                // Enter in the code box runs validation; the handler does not use its sender or
-                // arguments.
+                // Enter in the code box runs validation while its button is enabled; the handler
+                // does not use its sender or arguments.
                 uxValidateInstallCodeBtn_Click(null, null);
             }
         }
@@ -67,11 +67,14 @@ namespace Apex.ANS.AnsClient
         private void uxApplyConfigBtn_Click(object sender, EventArgs e)
         {
             // Both writes always run. The TD file is changed first, and the result is No if either
-            // write fails.
+            // write fails. When the TD file was not changed, no TD config location or backup is
+            // stored, so later runs do not take TD as redirected.
             DialogResult result = DialogResult.Yes;
             if (!WriteTdConfiguration())
             {
                 result = DialogResult.No;
+                uxTdConfigLocTxt.Text = "";
+                uxTdBackupTxt.Text = "";
             }
             if (!WriteConfiguration(false))
             {
@@ -218,7 +221,7 @@ namespace Apex.ANS.AnsClient
                     if (!contents.Contains("TURBO DISPATCH") && !contents.Contains("BASIC DATA PATH") && !contents.Contains("PATH OVERRIDE"))
                     {
                         MessageBox.Show(this, "This is not a valid TD configuration file", "Invalid File", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                        LocateTdConfigFile();
+                        return LocateTdConfigFile();
                     }
 
                     uxTdConfigLocTxt.Text = openFileDialog1.FileName;
@@ -353,9 +356,9 @@ namespace Apex.ANS.AnsClient
                 File.WriteAllLines(uxTdConfigLocTxt.Text.Trim(), contents);
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MessageBox.Show(this, "Unable to update the TD configuration file: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
             return false;
@@ -412,20 +415,25 @@ namespace Apex.ANS.AnsClient
         {
             // Stop the service before restoring the TD config so it is not reading the folders
             // while they change.
-            if (TdUtils.IsTdRunning())
-            {
-                TdUtils.RestartTd();
-            }
             AnsServiceController.StopService(false);
 
             try
             {
-                // A failed restore is ignored, and deleting the backup and clearing the settings
-                // still go ahead.
                 File.Copy(AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.TD_CONFIG_BACKUP), AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.TD_CONFIG_LOCATION), true);
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                // A failed restore keeps the backup and the stored settings, so the rollback can
+                // be tried again.
+                MessageBox.Show(this, "Unable to restore the TD configuration file: " + ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+
+            // TD is restarted after the restore, so it starts again with its own folders.
+            if (TdUtils.IsTdRunning())
+            {
+                TdUtils.RestartTd();
+            }
 
             try
             {
