@@ -262,7 +262,7 @@ namespace Apex.ANS.AnsInterface
             /// </summary>
             public override string ToString()
             {
-                string str =
+                return
                             string.Format("{0},", DriverId) + 
                             VehicleReg.Replace(",", "") + "," + 
                             DriverName.Replace(",", "") + "," +
@@ -285,7 +285,6 @@ namespace Apex.ANS.AnsInterface
                             (JobAcceptedDateTime == null ? "" : JobAcceptedDateTime.Value.ToString("dd/MM/yyyy HH:mm")) + "," +
                             (JobCompleteDateTime == null ? "" : JobCompleteDateTime.Value.ToString("dd/MM/yyyy HH:mm"))
                     ;
-                return str;
             }
 
             /// <summary>

@@ -44,7 +44,7 @@ namespace Apex.ANS.AnsInterface.Messages
             sourceNodeId = "";
             destinationNodeId = "";
             if (string.IsNullOrEmpty(messageText))
-{
+            {
                 throw new Exception("Message is empty, cannot parse");
             }
             if (messageText.Contains("SOURCE="))
@@ -358,13 +358,11 @@ namespace Apex.ANS.AnsInterface.Messages
                 // alone still gives null.
                 if (fieldValue.Contains("4WD"))
                 {
-                    var type = retVal;
-                    if (type == AnsEnums.TransmissionTypes.Manual_2WD)
+                    if (retVal == AnsEnums.TransmissionTypes.Manual_2WD)
                     {
                         retVal = AnsEnums.TransmissionTypes.Manual_4WD;
                     }
-                    type = retVal;
-                    if (type == AnsEnums.TransmissionTypes.Auto_2WD)
+                    if (retVal == AnsEnums.TransmissionTypes.Auto_2WD)
                     {
                         retVal = AnsEnums.TransmissionTypes.Auto_4WD;
                     }
@@ -393,9 +391,7 @@ namespace Apex.ANS.AnsInterface.Messages
             }
             catch (Exception ex)
             {
-                AnsEnums.Priority_Reason_Codes? retVal = null;
-                
-                return retVal;
+                return null;
             }
         }
 
@@ -418,9 +414,7 @@ namespace Apex.ANS.AnsInterface.Messages
             }
             catch (Exception ex)
             {
-                AnsEnums.Rebook_Reason_Codes? retVal = null;
-
-                return retVal;
+                return null;
             }
         }
         

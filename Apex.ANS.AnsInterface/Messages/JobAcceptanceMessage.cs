@@ -65,8 +65,7 @@ namespace Apex.ANS.AnsInterface.Messages
             // The header is added only when missing, so FromText always receives the full form it
             // parses.
             messageText = AnsMessageParser.AddMessageHeaderIfNotExists(messageText, sourceAnsNodeId, destAnsNodeId);
-            var message = FromText(messageText, validateMessageText);
-            return message;
+            return FromText(messageText, validateMessageText);
         }
 
         //---------------------------------------------------

@@ -71,8 +71,7 @@ namespace Apex.ANS.AnsInterface.Messages
             // Adding a header only when one is absent makes this safe for text with or without a
             // header, since FromText parses the full form.
             messageText = AnsMessageParser.AddMessageHeaderIfNotExists(messageText, sourceAnsNodeId, destAnsNodeId);
-            var message = FromText(messageText, validateMessageText);
-            return message;
+            return FromText(messageText, validateMessageText);
         }
 
         //---------------------------------------------------

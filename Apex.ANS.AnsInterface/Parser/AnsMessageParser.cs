@@ -137,10 +137,7 @@ namespace Apex.ANS.AnsInterface.Parser
 
         public static AnsEnums.MessageTypes GetMessageType(string messageText)
         {
-            string msgTypeString = GetMessageTypeString(messageText);
-            AnsEnums.MessageTypes msgType = AnsEnums.GetMessageTypeFromCode(msgTypeString);
-
-            return msgType;
+            return AnsEnums.GetMessageTypeFromCode(GetMessageTypeString(messageText));
         }
 
         /// <summary>

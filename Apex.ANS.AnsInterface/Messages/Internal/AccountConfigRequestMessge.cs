@@ -26,15 +26,15 @@ namespace Apex.ANS.AnsInterface.Messages.Internal
                 throw new Exception("Message Text is empty, cannot populate fields");
             }
 
-            AccountConfigRequestMessge jietcm = new AccountConfigRequestMessge();
-            jietcm.ParseTextIntoFields(messageText);
-            jietcm.PopulateFields();
+            AccountConfigRequestMessge message = new AccountConfigRequestMessge();
+            message.ParseTextIntoFields(messageText);
+            message.PopulateFields();
             if (validateMessageText)
             {
-                jietcm.Validate();
+                message.Validate();
             }
 
-            return jietcm;
+            return message;
         }
 
         /// <summary>

@@ -27,15 +27,15 @@ namespace Apex.ANS.AnsInterface.Messages.Internal
                 throw new Exception("Message Text is empty, cannot populate fields");
             }
 
-            AccountConfigResponseMessage jietcm = new AccountConfigResponseMessage();
-            jietcm.ParseTextIntoFields(messageText);
-            jietcm.PopulateFields();
+            AccountConfigResponseMessage message = new AccountConfigResponseMessage();
+            message.ParseTextIntoFields(messageText);
+            message.PopulateFields();
             if (validateMessageText)
             {
-                jietcm.Validate();
+                message.Validate();
             }
 
-            return jietcm;
+            return message;
         }
 
         /// <summary>

@@ -29,15 +29,15 @@ namespace Apex.ANS.AnsInterface.Messages.Internal
                 throw new Exception("Message Text is empty, cannot populate fields");
             }
 
-            AccountConfigUpdateMessage jietcm = new AccountConfigUpdateMessage();
-            jietcm.ParseTextIntoFields(messageText);
-            jietcm.PopulateFields();
+            AccountConfigUpdateMessage message = new AccountConfigUpdateMessage();
+            message.ParseTextIntoFields(messageText);
+            message.PopulateFields();
             if (validateMessageText)
             {
-                jietcm.Validate();
+                message.Validate();
             }
 
-            return jietcm;
+            return message;
         }
 
         /// <summary>
