@@ -732,9 +732,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
                 throw new Exception ( "Unable to start service: " + reason );
             }
 
-            // The format string has no placeholders, so the version passed as an argument is not
-            // used. The version is already in the concatenated text.
-            OnLogEvent ( new LogEventArgs ( LogEventArgs.LogLevels.Info, "System", string.Format ( "AutoConnect Service [V" + Assembly.GetExecutingAssembly ().GetName ().Version + "] Started", Assembly.GetExecutingAssembly ().GetName ().Version ) ) );
+            OnLogEvent ( new LogEventArgs ( LogEventArgs.LogLevels.Info, "System", string.Format ( "AutoConnect Service [V{0}] Started", Assembly.GetExecutingAssembly ().GetName ().Version ) ) );
 
             OnLogEvent ( new LogEventArgs ( LogEventArgs.LogLevels.Info, "System", "Ops Inbox:  " + OpsInbox ) );
             OnLogEvent ( new LogEventArgs ( LogEventArgs.LogLevels.Info, "System", "Ops Outbox: " + OpsOutbox ) );

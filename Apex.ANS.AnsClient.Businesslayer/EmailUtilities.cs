@@ -157,8 +157,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
                     }
 
                     mm.Body = ed.Body;
-                    var fromAddr = new MailAddress(ed.FromAddress);
-                    mm.From = fromAddr;
+                    mm.From = new MailAddress(ed.FromAddress);
                     mm.IsBodyHtml = ed.MailType == EmailDetails.MailTypes.HTML;
                     mm.Priority = ed.Priority;
                     mm.Sender = new MailAddress(ed.FromAddress);
@@ -201,8 +200,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
                     }
 
                     mm.Body = ed.Body;
-                    var fromAddr = new MailAddress(ed.FromAddress);
-                    mm.From = fromAddr;
+                    mm.From = new MailAddress(ed.FromAddress);
                     mm.IsBodyHtml = ed.MailType == EmailDetails.MailTypes.HTML;
                     mm.Priority = ed.Priority;
                     mm.Sender = new MailAddress(ed.FromAddress);

@@ -75,13 +75,12 @@ namespace Apex.ANS.AnsClient.Businesslayer
         {
             try
             {
-                var arguments = "/s \"GmEncryption.dll\"";
                 var regsvr = new Process
                 {
                     StartInfo =
                     {
                         FileName = "regsvr32.exe",
-                        Arguments = arguments,
+                        Arguments = "/s \"GmEncryption.dll\"",
                         UseShellExecute = false,
                         CreateNoWindow = true
                     }

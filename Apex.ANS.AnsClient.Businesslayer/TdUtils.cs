@@ -12,33 +12,33 @@ namespace Apex.ANS.AnsClient.Businesslayer
         /// </summary>
         public static void StopTd()
         {
-            var processMonitoringApplication =
+            var tdExe =
                     AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.DefaultTdExe);
 
-            var processMonitoringApplicationName =
-                    Path.GetFileName(processMonitoringApplication).Replace(".exe", "");
+            var tdProcessName =
+                    Path.GetFileName(tdExe).Replace(".exe", "");
 
-            var monitoredProcesses = Process.GetProcessesByName(processMonitoringApplicationName);
-            foreach (var p in monitoredProcesses)
+            var tdProcesses = Process.GetProcessesByName(tdProcessName);
+            foreach (var p in tdProcesses)
                 p.Kill();
         }
 
         public static void StartTd()
         {
-            var monitoringApplication = AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.DefaultTdExe);
+            var tdExe = AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.DefaultTdExe);
 
-            var monitoringApplicationWorkingDir = Directory.GetParent(monitoringApplication).ToString();
+            var tdWorkingDir = Directory.GetParent(tdExe).ToString();
 
-            var monitoringApplicationProcessInfo = new Process
+            var tdProcess = new Process
             {
                 StartInfo =
                 {
-                    FileName = monitoringApplication,
-                    WorkingDirectory = monitoringApplicationWorkingDir,
+                    FileName = tdExe,
+                    WorkingDirectory = tdWorkingDir,
                     UseShellExecute = false
                 }
             };
-            monitoringApplicationProcessInfo.Start();
+            tdProcess.Start();
         }
 
         public static void RestartTd()
@@ -49,13 +49,13 @@ namespace Apex.ANS.AnsClient.Businesslayer
 
         public static bool IsTdRunning()
         {
-            var processMonitoringApplication =
+            var tdExe =
                     AppConfigUtils.GetApplicationConfigurationValue(AppConfigUtils.ConfigKeys.DefaultTdExe);
 
-            var processMonitoringApplicationName =
-                    Path.GetFileName(processMonitoringApplication).Replace(".exe", "");
-            var monitoredProcesses = Process.GetProcessesByName(processMonitoringApplicationName);
-            return monitoredProcesses.Length > 0;
+            var tdProcessName =
+                    Path.GetFileName(tdExe).Replace(".exe", "");
+            var tdProcesses = Process.GetProcessesByName(tdProcessName);
+            return tdProcesses.Length > 0;
         }
 
         /// <summary>
@@ -93,11 +93,9 @@ namespace Apex.ANS.AnsClient.Businesslayer
                 // only lines that are not already commented out
                 if (!searchCase.StartsWith("#") && searchCase.StartsWith(toSearchFor.ToUpper()))
                 {
-                    var newLine = line;
                     // The whole line is replaced by the key alone, so its old value is dropped.
                     // Only the first match is changed.
-                    newLine = "\t#" + toSearchFor + "\t";
-                    fileLines[currentLine] = newLine;
+                    fileLines[currentLine] = "\t#" + toSearchFor + "\t";
                     return true;
                 }
                 currentLine++;
@@ -117,8 +115,7 @@ namespace Apex.ANS.AnsClient.Businesslayer
                 // Matches both active and commented-out lines, and changes only the first one.
                 if (searchCase.StartsWith(toSearchFor.ToUpper()) || searchCase.StartsWith("#" + toSearchFor.ToUpper()))
                 {
-                    var newLine = line;
-                    newLine = "\t" + (searchCase.StartsWith("#") ? "#" : "") + toSearchFor + "\t\t" + valueToWrite;
+                    var newLine = "\t" + (searchCase.StartsWith("#") ? "#" : "") + toSearchFor + "\t\t" + valueToWrite;
                     if (removeCommentIfPresent)
                         newLine = newLine.Replace("#", "");
                     fileLines[currentLine] = newLine;
