@@ -267,13 +267,10 @@ namespace Apex.ANS.AnsInterface.Messages
             F_Symptom_Code_And_Description = GetSymptomDetailsValueField(AnsEnums.AnsFields.Symptom_Code_And_Description);
             
             //set decimal fields
-            var latlonAccuracy = GetSingleDecimalValueField(AnsEnums.AnsFields.Location_Lat_Lon_Accuracy);
             // The parsed accuracy is converted to double for storage; a missing field stays null
             // rather than becoming zero.
-            F_Location_Lat_Lon_Accuracy = (latlonAccuracy == null) ? (double?)null : (double?)latlonAccuracy;
-            var destlatlonAccuracy = GetSingleDecimalValueField(AnsEnums.AnsFields.Destination_Lat_Lon_Accuracy);
-            // Same conversion for the destination accuracy; null in, null out.
-            F_Destination_Lat_Lon_Accuracy = (destlatlonAccuracy == null) ? (double?)null : (double?)destlatlonAccuracy;
+            F_Location_Lat_Lon_Accuracy = (double?)GetSingleDecimalValueField(AnsEnums.AnsFields.Location_Lat_Lon_Accuracy);
+            F_Destination_Lat_Lon_Accuracy = (double?)GetSingleDecimalValueField(AnsEnums.AnsFields.Destination_Lat_Lon_Accuracy);
         }
         
         /// <summary>
